@@ -71,8 +71,8 @@ public class Command_BEETLE : Command
     rmanaged.Mode = CipherMode.CBC;
     rmanaged.Padding = PaddingMode.PKCS7;
     ICryptoTransform transform = rmanaged.CreateDecryptor();
-    byte[] pInBytes = transform.TransformFinalBlock(buffer, 0, buffer.Length);
-    return System.Text.Encoding.UTF8.GetString(pInBytes);
+    byte[] decryptedBytes = transform.TransformFinalBlock(buffer, 0, buffer.Length);
+    return System.Text.Encoding.UTF8.GetString(decryptedBytes);
   }
 
   /// <summary>Python script compiled code for this command</summary>
