@@ -50,7 +50,7 @@ public class Command_BEETLE : Command
     return Result.Success;
   }
 
-  /// <summary>Decrypts text using an RIJ algorithm</summary>
+  /// <summary>Decrypts text using the Rijndael algorithm</summary>
   private string DecryptString(string text)
   {
     if (text == null)
